@@ -29,6 +29,10 @@ public class Rank : MonoBehaviour, System.IComparable<Rank>
 		}
 		else
 		{
+	        if (other.state == RaceState.FINISHED)
+	        {
+	            return 1;
+	        }
 	        // Otherwise a larger progressDistance sorts first, so an ascending sort lists the
 	        // leader first.
 	        if (progressDistance > other.progressDistance)

@@ -1,0 +1,6 @@
+public enum RaceState
+{
+	COUNTDOWN,
+	RACING,
+	FINISHED
+}

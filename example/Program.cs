@@ -57,7 +57,7 @@ public static class Program
 		camera.AddComponent<cam> ();
 		new GameObject ("NetworkManager").AddComponent<NetworkManager> ();
 
-		GameObject copCar = Car ("CopCar", Vector3.up);
+		GameObject copCar = Car ("CopCar", new Vector3 ());
 		copCar.AddComponent<CarGUIOffline> ();
 		copCar.SetActive (false);
 		Resources.prefabs["CopCar"] = copCar;

@@ -56,7 +56,7 @@ public class MyCarUserControl : Rank
 		return ((dir.x * point.x + dir.y * point.y + dir.z * point.z + c) / dir.magnitude);
 	}
 	
-	private void calceNewDir()
+	private void calcNewDir()
 	{
 		dir = circuit.Waypoints [(progressNum + 1) % circuit.Waypoints.Length].position - circuit.Waypoints [progressNum].position;
 		dir2 = circuit.Waypoints[(progressNum+2)%circuit.Waypoints.Length].position - circuit.Waypoints[(progressNum+1)%circuit.Waypoints.Length].position;
@@ -127,7 +127,7 @@ public class MyCarUserControl : Rank
 					showEndRacePanel();
 				}
 			}
-			calceNewDir ();
+			calcNewDir ();
 		}
 
 		if (Time.deltaTime > 0f)

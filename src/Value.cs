@@ -55,7 +55,7 @@ public class Value : MonoBehaviour {
         dir2 = circuit.Waypoints[(progressNum + 2) % circuit.Waypoints.Length].position - circuit.Waypoints[(progressNum + 1) % circuit.Waypoints.Length].position;
     }
 
-    private void calceNewDir()
+    private void calcNewDir()
     {
         dir = circuit.Waypoints[(progressNum + 1) % circuit.Waypoints.Length].position - circuit.Waypoints[progressNum].position;
         dir2 = circuit.Waypoints[(progressNum + 2) % circuit.Waypoints.Length].position - circuit.Waypoints[(progressNum + 1) % circuit.Waypoints.Length].position;
@@ -123,7 +123,7 @@ public class Value : MonoBehaviour {
                     this.isFinishRace = true;
                 }
             }
-            this.calceNewDir();
+            this.calcNewDir();
         }
         else
         {
@@ -143,7 +143,7 @@ public class Value : MonoBehaviour {
                         this.isFinishRace = true;
                     }
                 }
-                this.calceNewDir();
+                this.calcNewDir();
             }
         }
     }

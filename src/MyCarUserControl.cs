@@ -103,8 +103,7 @@ public class MyCarUserControl : Rank
 			return;
 		}
 
-		Vector3 offp = transform.position - circuit.Waypoints[(progressNum+1)%circuit.Waypoints.Length].position;
-		offp = transform.position - circuit.Waypoints[progressNum].position;
+		Vector3 offp = transform.position - circuit.Waypoints[progressNum].position;
 		// dis / dir.magnitude is how far the car is past the current waypoint along its segment.
 		// More than 1 unit moves on by at most one waypoint per step.
 		float dis = Vector3.Dot(dir, offp);

@@ -44,7 +44,7 @@ public static class Program
 		WaypointCircuit circuit = track.AddComponent<WaypointCircuit> ();
 		circuit.Waypoints = new Transform[8];
 		Vector3 point = new Vector3 (-2, 2, 0);
-		for (int i = 0; i < 8; i++)
+		for (int i = 0; i < circuit.Waypoints.Length; i++)
 		{
 			circuit.Waypoints[i] = Part ("W" + i, track).transform;
 			circuit.Waypoints[i].position = point;
